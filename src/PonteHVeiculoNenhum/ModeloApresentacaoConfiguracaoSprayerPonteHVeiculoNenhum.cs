@@ -1,0 +1,11 @@
+namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeiculoNenhum;
+
+/// <summary>
+/// Placeholder with no state or behaviour.
+/// </summary>
+public class ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoNenhum
+{
+    public ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoNenhum()
+    {
+    }
+}
