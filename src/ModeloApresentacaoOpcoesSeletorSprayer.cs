@@ -4,6 +4,9 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 
 using Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Aplicativos.Sprayer;
+using Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeiculoGuia;
+using Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeiculoNenhum;
+using Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.TransistorVeiculoGuia;
 using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDoDispositivo.Dados;
 using Solribex.Framework.Aplicacao;
 using Solribex.Framework.Aplicacao.Messaging;
@@ -18,8 +21,8 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer;
 /// The base type takes four screen types; the second and third are the same guided H-bridge screen,
 /// and fabrica1 and fabrica2 each build one.
 /// </summary>
-public class ModeloApresentacaoOpcoesSeletorSprayer : AplicativoSprayer<ModeloApresentacaoConfiguracaoPulverizacaoPonteHVeiculoNenhum, ModeloApresentacaoConfiguracaoPulverizacaoPonteHVeiculoGuia, ModeloApresentacaoConfiguracaoPulverizacaoPonteHVeiculoGuia,
- ModeloApresentacaoConfiguracaoPulverizacaoTransistorVeiculoGuia>
+public class ModeloApresentacaoOpcoesSeletorSprayer : AplicativoSprayer<ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoNenhum, ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia, ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia,
+ ModeloApresentacaoConfiguracaoSprayerTransistorVeiculoGuia>
 {
     private ICommand comandoVoltar;
     private ICommand btnConfiguracao;
@@ -29,10 +32,10 @@ public class ModeloApresentacaoOpcoesSeletorSprayer : AplicativoSprayer<ModeloAp
         MessageDialog messageDialog,
         NavigationController navigationController,
         SynchronizationContext synchronizatonContext,
-        Factory<PresenterBase<ModeloApresentacaoConfiguracaoPulverizacaoPonteHVeiculoNenhum, SessaoDoDispositivo, Void>> fabrica0,
-        Factory<PresenterBase<ModeloApresentacaoConfiguracaoPulverizacaoPonteHVeiculoGuia, SessaoDoDispositivo, Void>> fabrica1,
-        Factory<PresenterBase<ModeloApresentacaoConfiguracaoPulverizacaoPonteHVeiculoGuia, SessaoDoDispositivo, Void>> fabrica2,
-        Factory<PresenterBase<ModeloApresentacaoConfiguracaoPulverizacaoTransistorVeiculoGuia, SessaoDoDispositivo, Void>> fabrica3)
+        Factory<PresenterBase<ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoNenhum, SessaoDoDispositivo, Void>> fabrica0,
+        Factory<PresenterBase<ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia, SessaoDoDispositivo, Void>> fabrica1,
+        Factory<PresenterBase<ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia, SessaoDoDispositivo, Void>> fabrica2,
+        Factory<PresenterBase<ModeloApresentacaoConfiguracaoSprayerTransistorVeiculoGuia, SessaoDoDispositivo, Void>> fabrica3)
         : base(bus, messageDialog, synchronizatonContext, navigationController, fabrica0, fabrica1, fabrica2, fabrica3)
     {
 

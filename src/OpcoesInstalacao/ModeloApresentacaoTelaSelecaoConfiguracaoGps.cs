@@ -70,15 +70,15 @@ public class ModeloApresentacaoTelaSelecaoConfiguracaoGps : PresentationModelBas
     #endregion
 
     /// <summary>
-    /// Returns null when the session cannot be read, when the session carries any warning other
-    /// than Nenhum, or when the device lookup yields no value, so callers must handle null.
+    /// Returns null when the session cannot be read, when its notice is not the success notice, or
+    /// when the device lookup yields no value, so callers must handle null.
     /// </summary>
     async Task<DispositivoAplicativo<ParametrosAplicativoSolribex>> TaskObterDispositivoAplicativo()
     {
         var resultadoSessao = await bus.Send(new ObterSessaoDoDispositivo()).WithSync();
-        // A session that comes back with a warning is treated the same as no session, so device
-        // data is never read from a session that has a warning.
-        if (resultadoSessao.TryGetValue(out var sessaoDoDispositivo, out var avisoSessao) && avisoSessao == AvisosSessaoDoDispositivo.Nenhum)
+        // A session that comes back without the success notice is treated the same as no session,
+        // so device data is never read from it.
+        if (resultadoSessao.TryGetValue(out var sessaoDoDispositivo, out var avisoSessao) && avisoSessao == AvisosSessaoDoDispositivo.SucessoAoObterSessaoDoDispositivo)
         {
             // The session's device identity is passed for both identity arguments.
             var resultadoDispositivo = await RepositorioDispositivoAplicativoSolribex.ObterOuInicializar(

@@ -149,6 +149,7 @@ public class ModeloApresentacaoConfiguracaoTanquePonteHVeiculoGuia :
 
     protected override Task OnRunFinishing()
     {
+        ModeloAplicacaoControladorPulverizacaoPonteH.PropertyChanged -= OnIndicadoresPropertyMudou;
         // Cleared on finish so that a later run does not show litres from the previous visit.
         LitrosRestantesCalculo = null;
 
@@ -164,14 +165,25 @@ public class ModeloApresentacaoConfiguracaoTanquePonteHVeiculoGuia :
                                      .CapacidadeDoTanque -
                                  ModeloAplicacaoControladorPulverizacaoPonteH.Indicadores
                                      .CapacidadeTanqueAtual;
+        ModeloAplicacaoControladorPulverizacaoPonteH.PropertyChanged += OnIndicadoresPropertyMudou;
+        UpdateProgressBarValue();
         return Task.CompletedTask;
     }
 
+    /// <summary>
+    /// Adds Abastecer litres to the current level, at most up to the capacity, and shows the litres
+    /// still missing. With an unknown capacity nothing changes.
+    /// </summary>
     private Task TaskAbastecer()
     {
         if (ModeloAplicacaoControladorPulverizacaoPonteH.Parametros.CapacidadeDoTanque
             .HasValue)
         {
+            var capacidadeDoTanque = ModeloAplicacaoControladorPulverizacaoPonteH.Parametros.CapacidadeDoTanque.Value;
+            var indicadores = ModeloAplicacaoControladorPulverizacaoPonteH.Indicadores;
+            indicadores.CapacidadeTanqueAtual = Math.Min(capacidadeDoTanque,
+                indicadores.CapacidadeTanqueAtual.GetValueOrDefault() + Abastecer);
+            LitrosRestantesCalculo = capacidadeDoTanque - indicadores.CapacidadeTanqueAtual;
         }
 
         return Task.CompletedTask;

@@ -84,8 +84,13 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
             }
         }
 
+        /// <summary>
+        /// Writes KgNivelAlarme into the sprayer controller's tank alarm-level parameter; saving
+        /// applies it to the controller.
+        /// </summary>
         public void AtualizarNivelAlarme()
         {
+            ModeloAplicacaoControladorPulverizacaoPonteH.Parametros.NivelAlarmeTanque = KgNivelAlarme;
         }
 
         protected override Task OnRunFinishing()
@@ -95,6 +100,7 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
 
         protected override Task OnRunStarting(Void input)
         {
+            KgNivelAlarme = ModeloAplicacaoControladorPulverizacaoPonteH.Parametros.NivelAlarmeTanque.GetValueOrDefault();
             return Task.CompletedTask;
         }
 

@@ -229,8 +229,7 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
         private string tipoDeAlarmeSelecionado;
 
         /// <summary>
-        /// Changing the filter only raises the notification. The visible page is rebuilt on the
-        /// next LoadPagedItems call.
+        /// Changing the filter raises the notification and rebuilds the visible page.
         /// </summary>
         public string TipoDeAlarmeSelecionado
         {
@@ -240,6 +239,7 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
                 if (string.Equals(tipoDeAlarmeSelecionado, value, StringComparison.Ordinal)) return;
                 tipoDeAlarmeSelecionado = value;
                 OnPropertyChanged(nameof(TipoDeAlarmeSelecionado));
+                LoadPagedItems();
             }
         }
 
@@ -305,11 +305,40 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
 
         protected override Task OnRunFinishing()
         {
+            ModeloAplicacaoControladorPulverizacaoPonteH.ListBibliotecaAlarme.CollectionChanged -= ListBibliotecaAlarme_CollectionChanged;
+            ModeloAplicacaoControladorPulverizacaoPonteH.ListBibliotecaAlarmeResumido.CollectionChanged -= ListBibliotecaAlarmeResumido_CollectionChanged;
             return Task.CompletedTask;
         }
 
+        /// <summary>
+        /// Follows both alarm sources of the sprayer controller. The alarms they already hold are
+        /// mirrored one by one, oldest first, so the newest of either source ends up first.
+        /// </summary>
         protected override Task OnRunStarting(Void input)
         {
+            ModeloAplicacaoControladorPulverizacaoPonteH.ListBibliotecaAlarme.CollectionChanged += ListBibliotecaAlarme_CollectionChanged;
+            ModeloAplicacaoControladorPulverizacaoPonteH.ListBibliotecaAlarmeResumido.CollectionChanged += ListBibliotecaAlarmeResumido_CollectionChanged;
+
+            var alarmesExistentes = ModeloAplicacaoControladorPulverizacaoPonteH.ListBibliotecaAlarme
+                .Select(x => (DataHora: x.Identidade.DataHora.ToDateTime(), Alarme: (object)x))
+                .Concat(ModeloAplicacaoControladorPulverizacaoPonteH.ListBibliotecaAlarmeResumido
+                    .Select(x => (DataHora: x.Identidade.DataHora.ToDateTime(), Alarme: (object)x)))
+                .OrderBy(x => x.DataHora)
+                .ToList();
+            foreach (var (_, alarme) in alarmesExistentes)
+            {
+                var adicao = new System.Collections.Specialized.NotifyCollectionChangedEventArgs(
+                    System.Collections.Specialized.NotifyCollectionChangedAction.Add, new[] { alarme });
+                if (alarme is ApontamentoAlarme)
+                {
+                    ListBibliotecaAlarme_CollectionChanged(this, adicao);
+                }
+                else
+                {
+                    ListBibliotecaAlarmeResumido_CollectionChanged(this, adicao);
+                }
+            }
+
             return Task.CompletedTask;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -189,11 +190,13 @@ public class ModeloApresentacaoRelatorio : PresentationModelBase<Void, Void>
 
     protected override Task OnRunFinishing()
     {
+        ModeloAplicacaoControladorPulverizacaoPonteH.Indicadores.PropertyChanged -= Indicadores_PropertyChanged;
         return Task.CompletedTask;
     }
 
     protected override Task OnRunStarting(Void input)
     {
+        ModeloAplicacaoControladorPulverizacaoPonteH.Indicadores.PropertyChanged += Indicadores_PropertyChanged;
         return Task.CompletedTask;
     }
 
@@ -217,7 +220,22 @@ public class ModeloApresentacaoRelatorio : PresentationModelBase<Void, Void>
 
             if(ModeloAplicacaoControladorPulverizacaoPonteH.Indicadores.RendimentoHectare != null)
             {
+                // Each time is shown as its share of the three times together.
+                var indicadores = ModeloAplicacaoControladorPulverizacaoPonteH.Indicadores;
+                var tempoTotal = indicadores.TempoTrabalhado.Value + indicadores.TempoEmTranslado.Value +
+                                 indicadores.TempoParado.Value;
+                TrabalhadoPorcentagem = Porcentagem(indicadores.TempoTrabalhado.Value, tempoTotal);
+                EmTransladoPorcentagem = Porcentagem(indicadores.TempoEmTranslado.Value, tempoTotal);
+                ParadoPorcentagem = Porcentagem(indicadores.TempoParado.Value, tempoTotal);
             }
         }
+    }
+
+    /// <summary>
+    /// One decimal, invariant culture, with a percent sign: 5400 of 7800 gives "69.2%".
+    /// </summary>
+    private static string Porcentagem(double tempo, double tempoTotal)
+    {
+        return (tempo / tempoTotal * 100).ToString("0.0", CultureInfo.InvariantCulture) + "%";
     }
 }
