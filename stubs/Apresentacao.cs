@@ -383,17 +383,26 @@ namespace Solribex.Presentation.View
 
         /// <summary>
         /// Makes the calling thread the UI thread, runs <paramref name="acao"/> on it, then the work it
-        /// queued, until nothing is queued or running in the background.
+        /// queued, until nothing is queued or running in the background; then the thread's context is
+        /// given back.
         /// </summary>
         public void ExecutarAteOcioso(Action acao)
         {
+            var anterior = Current;
             thread = Thread.CurrentThread;
             SetSynchronizationContext(this);
-            acao();
-            while (fila.Count > 0 || Volatile.Read(ref emSegundoPlano) > 0)
+            try
             {
-                var item = fila.Take();
-                item.Acao(item.Estado);
+                acao();
+                while (fila.Count > 0 || Volatile.Read(ref emSegundoPlano) > 0)
+                {
+                    var item = fila.Take();
+                    item.Acao(item.Estado);
+                }
+            }
+            finally
+            {
+                SetSynchronizationContext(anterior);
             }
         }
 

@@ -128,7 +128,10 @@ namespace Solribex.Maquina.Simulacao
                 ConfiguracaoPadrao = new ConfiguracaoPadrao(dados.ConfiguracaoSprayer ?? 0),
             };
             dispositivosAplicativo[FabricaIdentidadeAplicativo.Solribex] = new DispositivoAplicativo<ParametrosAplicativoSolribex>(
-                dispositivo, FabricaIdentidadeAplicativo.Solribex, new ParametrosAplicativoSolribex { TipoAntena = dados.TipoAntena });
+                dispositivo, FabricaIdentidadeAplicativo.Solribex, new ParametrosAplicativoSolribex
+                {
+                    TipoAntena = string.IsNullOrEmpty(dados.TipoAntena) ? null : dados.TipoAntena,
+                });
 
             RegistrarCadastros();
             RegistrarDispositivos();
