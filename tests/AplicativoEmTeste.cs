@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer;
+using Solribex.Maquina.Apresentacao.ModeloApresentacao.GerenciarTrabalho;
 using Solribex.Maquina.Simulacao;
 using Solribex.Presentation.View;
 using Xunit;
@@ -12,7 +13,6 @@ namespace Solribex.Aplicacao.Pulverizacao.Testes;
 /// </summary>
 internal sealed class AplicativoEmTeste
 {
-    private readonly DespachanteDeInterface despachante = new();
 
     private AplicativoEmTeste(Action<DadosDaMaquina> ajustar)
     {
@@ -21,7 +21,7 @@ internal sealed class AplicativoEmTeste
         Maquina = new MaquinaSimulada(Dados);
         Dialogo = new MessageDialog(TextWriter.Null);
         var openFileDialog = new OpenFileDialog(_ => Task.FromResult(Caminhos.Count > 0 ? Caminhos.Dequeue() : string.Empty));
-        Rodar(() => Execucao = ComposicaoAplicativoPulverizacao.Criar(Maquina.Bus, Dialogo, Navegacao, openFileDialog, despachante,
+        Rodar(() => Execucao = ComposicaoAplicativoPulverizacao.Criar(Maquina.Bus, Dialogo, Navegacao, openFileDialog, Contexto,
             Maquina.ControladorPulverizacao, Maquina.ControladorVeiculo, Maquina.MonitorDispositivos).Iniciar(default));
     }
 
@@ -29,6 +29,7 @@ internal sealed class AplicativoEmTeste
     public MaquinaSimulada Maquina { get; }
     public NavigationController Navegacao { get; } = new();
     public MessageDialog Dialogo { get; }
+    public DespachanteDeInterface Contexto { get; } = new();
 
     /// <summary>The paths the file dialog answers with, in order; empty once used up.</summary>
     public Queue<string> Caminhos { get; } = new();
@@ -42,7 +43,7 @@ internal sealed class AplicativoEmTeste
 
     public T Tela<T>() => Assert.IsType<T>(Topo);
 
-    public void Rodar(Action acao) => despachante.ExecutarAteOcioso(acao);
+    public void Rodar(Action acao) => Contexto.ExecutarAteOcioso(acao);
 
     /// <summary>Taps each named command of the screen on top, in order.</summary>
     public AplicativoEmTeste Tocar(params string[] comandos)
@@ -54,6 +55,14 @@ internal sealed class AplicativoEmTeste
         }
 
         return this;
+    }
+
+    /// <summary>Starts a job from the home screen, choosing it in job management.</summary>
+    public AplicativoEmTeste IniciarTrabalho(string trabalho = "Soja Talhao 12")
+    {
+        Tocar("BtnNavegacao");
+        Tela<ModeloApresentacaoGerenciamentoTrabalho>().TrabalhoSelecionado = trabalho;
+        return Tocar("ComandoVoltar");
     }
 
     /// <summary>The terminal's back key: pops the screen on top.</summary>

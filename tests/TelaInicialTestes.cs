@@ -131,9 +131,7 @@ public class TelaInicialTestes
             d.Sessao.Veiculo = veiculo;
         });
 
-        app.Tocar("BtnNavegacao");
-        app.Tela<ModeloApresentacaoGerenciamentoTrabalho>().TrabalhoSelecionado = "Soja Talhao 12";
-        app.Tocar("ComandoVoltar");
+        app.IniciarTrabalho();
 
         Assert.IsType(tela, app.Topo);
         app.Voltar();
@@ -144,9 +142,7 @@ public class TelaInicialTestes
     public void CombinacaoPonteHVeiculoGuia_AbreNavegacaoStatusEBicos()
     {
         var app = AplicativoEmTeste.Iniciar();
-        app.Tocar("BtnNavegacao");
-        app.Tela<ModeloApresentacaoGerenciamentoTrabalho>().TrabalhoSelecionado = "Soja Talhao 12";
-        app.Tocar("ComandoVoltar");
+        app.IniciarTrabalho();
 
         app.Tocar("ComandoNavegacao").Tela<ModeloApresentacaoSprayerNavegacaoPonteHVeiculoGuia>();
         app.Voltar().AbreEVolta<ModeloApresentacaoConfiguracaoSistemaStatusPonteHVeiculoGuia>("ComandoSistemaStatus");
