@@ -286,6 +286,8 @@ namespace Solribex.Presentation.View
                 return;
             }
 
+            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+
             switch (comportamento)
             {
                 case SynchronizationBehavior.ThreadPool:
@@ -322,6 +324,7 @@ namespace Solribex.Presentation.View
             finally
             {
                 Interlocked.Exchange(ref emExecucao, 0);
+                CanExecuteChanged?.Invoke(this, EventArgs.Empty);
             }
         }
     }

@@ -52,7 +52,12 @@ namespace Solribex.Maquina.Controladores.ModeloAplicacao
             this.acao = acao;
         }
 
-        public event EventHandler CanExecuteChanged;
+        /// <summary>Never raised: the command can always execute.</summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add { }
+            remove { }
+        }
 
         public bool CanExecute(object parameter) => true;
 

@@ -32,7 +32,7 @@ public class OperacaoTestes
     }
 
     [Fact]
-    public void Doses_CriadasQuandoFaltam_SalvasERecarregadas()
+    public async Task Doses_CriadasQuandoFaltam_SalvasERecarregadas()
     {
         var app = AbrirOperacao();
         var doses = app.Tocar("ComandoConfigDose").Tela<ModeloApresentacaoDoseTaxaFixaPonteHVeiculoGuia>();
@@ -46,8 +46,9 @@ public class OperacaoTestes
         Assert.NotSame(doses, recarregadas);
         Assert.Equal((12.5f, 0f, 40f), (recarregadas.Dose1, recarregadas.Dose2, recarregadas.Dose3));
         var dispositivo = new Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo(app.Dados.NumeroSerie);
-        Assert.True(RepositorioDispositivoControlandoPulverizacao.Obter(app.Maquina.Bus, dispositivo, dispositivo,
-            IdentidadeTipoControladorPulverizacao.PonteH).Result.TryGetValue(out var registro, out _));
+        var consulta = await RepositorioDispositivoControlandoPulverizacao.Obter(app.Maquina.Bus, dispositivo, dispositivo,
+            IdentidadeTipoControladorPulverizacao.PonteH);
+        Assert.True(consulta.TryGetValue(out var registro, out _));
         Assert.Equal(3, registro.Parametros.Largura.Value);
     }
 
