@@ -22,9 +22,6 @@ namespace Solribex.Presentation.View
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
-        /// <summary>True after <see cref="Dispose"/>.</summary>
-        public bool Disposed { get; private set; }
-
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
@@ -36,9 +33,10 @@ namespace Solribex.Presentation.View
 
         internal abstract object SaidaNaoTipada { get; }
 
+        /// <summary>A disposed model notifies no one any more.</summary>
         public virtual void Dispose()
         {
-            Disposed = true;
+            PropertyChanged = null;
         }
     }
 
@@ -92,9 +90,6 @@ namespace Solribex.Presentation.View
     {
         private readonly object trava = new();
         private readonly List<(PresentationModelBase Modelo, TaskCompletionSource<object> Fim)> pilha = new();
-
-        /// <summary>Raised after every push and pop.</summary>
-        public event EventHandler PilhaMudou;
 
         /// <summary>The screen on top, or null when the stack is empty.</summary>
         public PresentationModelBase Topo
@@ -154,7 +149,6 @@ namespace Solribex.Presentation.View
                 pilha.RemoveAt(indice);
             }
 
-            PilhaMudou?.Invoke(this, EventArgs.Empty);
             await model.Finalizar();
             fim.TrySetResult(model.SaidaNaoTipada);
         }
@@ -167,7 +161,6 @@ namespace Solribex.Presentation.View
                 pilha.Add((modelo, fim));
             }
 
-            PilhaMudou?.Invoke(this, EventArgs.Empty);
             await modelo.Iniciar(entrada);
             return await fim.Task;
         }
