@@ -64,7 +64,9 @@ public static class ComposicaoAplicativoPulverizacao
             new ModeloApresentacaoVeiculoConfiguracaoBicosPonteHVeiculoGuia(navigationController, pulverizacao, veiculo));
         var fabricaPonteHVeiculoGuia = Fabrica<ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia, SessaoDoDispositivo, Void>(() =>
             new ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia(navigationController, fabricaNavegacao,
-                fabricaSistemaStatus, fabricaConfiguracaoBicos));
+                fabricaSistemaStatus, fabricaConfiguracaoBicos,
+                Fabrica(() => new ModeloApresentacaoSprayerPonteHVeiculoGuia(bus, messageDialog, navigationController,
+                    synchronizationContext, pulverizacao, veiculo))));
         var fabricaOpcoesSeletorSprayer = Fabrica(() => new ModeloApresentacaoOpcoesSeletorSprayer(bus, messageDialog,
             navigationController, synchronizationContext,
             Fabrica<ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoNenhum, SessaoDoDispositivo, Void>(() =>

@@ -348,7 +348,8 @@ namespace Solribex.Maquina.Controladores.Mensagens.DispositivosTrabalhandoPorApl
         public MonitorDispositivosTrabalhando MonitorDispositivosTrabalhando { get; } = new();
 
         public override string ToString() =>
-            $"{MonitorDispositivosTrabalhandoPorAplicacao.DispositivosTrabalhandoPorAplicacao.Count} dispositivos, " +
+            $"{MonitorDispositivosTrabalhandoPorAplicacao.DispositivosTrabalhandoPorAplicacao.Count} dispositivos " +
+            $"[{string.Join("; ", MonitorDispositivosTrabalhandoPorAplicacao.DispositivosTrabalhandoPorAplicacao)}], " +
             $"trabalho selecionado: {MonitorDispositivosTrabalhando.Selecionado?.Trabalho?.Nome ?? "nenhum"}";
     }
 }

@@ -139,7 +139,7 @@ public class TelaInicialTestes
     }
 
     [Fact]
-    public void CombinacaoPonteHVeiculoGuia_AbreNavegacaoStatusEBicos()
+    public void CombinacaoPonteHVeiculoGuia_AbreNavegacaoStatusBicosEModuloPrincipal()
     {
         var app = AplicativoEmTeste.Iniciar();
         app.IniciarTrabalho();
@@ -147,6 +147,10 @@ public class TelaInicialTestes
         app.Tocar("ComandoNavegacao").Tela<ModeloApresentacaoSprayerNavegacaoPonteHVeiculoGuia>();
         app.Voltar().AbreEVolta<ModeloApresentacaoConfiguracaoSistemaStatusPonteHVeiculoGuia>("ComandoSistemaStatus");
         app.AbreEVolta<ModeloApresentacaoVeiculoConfiguracaoBicosPonteHVeiculoGuia>("ComandoConfiguracaoBicos");
+        var moduloPrincipal = app.Tocar("ComandoModuloPrincipal").Tela<ModeloApresentacaoSprayerPonteHVeiculoGuia>();
+        Assert.Same(app.Maquina.ControladorPulverizacao, moduloPrincipal.ModeloAplicacaoControladorPulverizacaoPonteH);
+        Assert.Same(app.Maquina.ControladorVeiculo, moduloPrincipal.ModeloAplicacaoControladorVeiculoGuia);
+        app.Voltar().Tela<ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia>();
         app.Tocar("ComandoVoltar").Tela<ModeloApresentacaoOpcoesSeletorSprayer>();
     }
 

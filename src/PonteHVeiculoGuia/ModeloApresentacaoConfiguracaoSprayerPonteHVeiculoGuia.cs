@@ -24,11 +24,15 @@ public class ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia : Presentati
     private readonly Factory<PresenterBase<ModeloApresentacaoVeiculoConfiguracaoBicosPonteHVeiculoGuia, Void, Void>>
         fabricaApresentacaoConfiguracaoBicos;
 
+    private readonly Factory<PresenterBase<ModeloApresentacaoSprayerPonteHVeiculoGuia, Void, Void>>
+        fabricaApresentacaoModuloPrincipal;
+
     private SessaoDoDispositivo sessaoDoDispositivo;
     private ICommand comandoVoltar;
     private ICommand comandoNavegacao;
     private ICommand comandoSistemaStatus;
     private ICommand comandoConfiguracaoBicos;
+    private ICommand comandoModuloPrincipal;
 
     public ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia(NavigationController navigationController,
         Factory<PresenterBase<ModeloApresentacaoSprayerNavegacaoPonteHVeiculoGuia, Void, Void>>
@@ -36,17 +40,21 @@ public class ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia : Presentati
         Factory<PresenterBase<ModeloApresentacaoConfiguracaoSistemaStatusPonteHVeiculoGuia, Void, Void>>
             fabricaApresentacaoSistemaStatus,
         Factory<PresenterBase<ModeloApresentacaoVeiculoConfiguracaoBicosPonteHVeiculoGuia, Void, Void>>
-            fabricaApresentacaoConfiguracaoBicos)
+            fabricaApresentacaoConfiguracaoBicos,
+        Factory<PresenterBase<ModeloApresentacaoSprayerPonteHVeiculoGuia, Void, Void>>
+            fabricaApresentacaoModuloPrincipal)
     {
         this.navigationController = navigationController;
         this.fabricaApresentacaoNavegacao = fabricaApresentacaoNavegacao;
         this.fabricaApresentacaoSistemaStatus = fabricaApresentacaoSistemaStatus;
         this.fabricaApresentacaoConfiguracaoBicos = fabricaApresentacaoConfiguracaoBicos;
+        this.fabricaApresentacaoModuloPrincipal = fabricaApresentacaoModuloPrincipal;
 
         ComandoVoltar = new SynchronizedCommand(Voltar);
         ComandoNavegacao = new SynchronizedCommand(FuncaoNavegacao);
         ComandoSistemaStatus = new SynchronizedCommand(FuncaoSistemaStatus);
         ComandoConfiguracaoBicos = new SynchronizedCommand(FuncaoConfiguracaoBicos);
+        ComandoModuloPrincipal = new SynchronizedCommand(FuncaoModuloPrincipal);
     }
 
     /// <summary>
@@ -117,6 +125,19 @@ public class ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia : Presentati
         }
     }
 
+    public ICommand ComandoModuloPrincipal
+    {
+        get => comandoModuloPrincipal;
+        set
+        {
+            if (Equals(comandoModuloPrincipal, value))
+                return;
+
+            comandoModuloPrincipal = value;
+            OnPropertyChanged(nameof(ComandoModuloPrincipal));
+        }
+    }
+
     protected override Task OnRunFinishing()
     {
         return Task.CompletedTask;
@@ -146,5 +167,10 @@ public class ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia : Presentati
     private async void FuncaoConfiguracaoBicos()
     {
         await navigationController.PushAsync(fabricaApresentacaoConfiguracaoBicos.Create()).WithSync();
+    }
+
+    private async void FuncaoModuloPrincipal()
+    {
+        await navigationController.PushAsync(fabricaApresentacaoModuloPrincipal.Create()).WithSync();
     }
 }
