@@ -65,6 +65,16 @@ public class NavegacaoTestes
         Assert.False(navegacao.CheckIfTerminarCurva);
     }
 
+    [Fact]
+    public void TerminarCurva_ControladorDoVeiculoAindaSemStatusEFalso()
+    {
+        var (app, navegacao) = AbrirNavegacao();
+
+        app.Maquina.ControladorVeiculo.Controlador.StatusControlador = null;
+
+        Assert.False(navegacao.CheckIfTerminarCurva);
+    }
+
     [Theory]
     [InlineData(9, false)]
     [InlineData(11, true)]

@@ -1,8 +1,11 @@
 using Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer;
 using Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.OpcoesOperacao;
 using Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeiculoGuia;
+using Solribex.Framework.Aplicacao.Messaging;
 using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloPulverizacao.DispositivosControlando;
 using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloPulverizacao.TiposControlador;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Versionamento;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Versionamento.Dados;
 using Solribex.Maquina.Mensagens.ModuloControlador.TiposAplicacao.Dados;
 using Solribex.Maquina.Mensagens.ModuloControlador.TiposControlador.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarme.Dados;
@@ -40,7 +43,9 @@ public class OperacaoTestes
 
         doses.Dose1 = 12.5f;
         doses.Dose3 = 40;
-        app.Tocar("ComandoSalvar", "ComandoVoltar", "ComandoConfigDose");
+        app.Tocar("ComandoSalvar");
+        Assert.Equal("Doses salvas", Assert.Single(app.Dialogo.Mostradas));
+        app.Tocar("ComandoVoltar", "ComandoConfigDose");
 
         var recarregadas = app.Tela<ModeloApresentacaoDoseTaxaFixaPonteHVeiculoGuia>();
         Assert.NotSame(doses, recarregadas);
@@ -144,7 +149,9 @@ public class OperacaoTestes
         alarmes.ComandoFirstPage.Execute(null);
         Assert.Equal(1, alarmes.CurrentPage);
 
+        alarmes.ComandoLastPage.Execute(null);
         alarmes.TipoDeAlarmeSelecionado = "Pressao alta";
+        Assert.Equal((1, 1), (alarmes.CurrentPage, alarmes.TotalPages));
         Assert.Equal(new[] { "13:20", "09:31", "07:42" }, Horas(alarmes));
         alarmes.SortColumnName = "DataHora";
         Assert.Equal(new[] { "07:42", "09:31", "13:20" }, Horas(alarmes));
@@ -211,5 +218,10 @@ public class OperacaoTestes
 
         Assert.Equal(string.Empty, informacao.NumeroSerieDispositivo);
         Assert.Equal(string.Empty, informacao.VersionInfo);
+
+        var app = AbrirOperacao();
+        app.Maquina.Bus.Registrar<ObterVersao, Result<Versao, AvisosVersao>>(_ => throw new TimeoutException());
+        informacao = app.Tocar("ComandoInformacaoSistema").Tela<ModeloApresentacaoSistemaInformacaoPonteHVeiculoGuia>();
+        Assert.Equal(("SBX-7741-0192", string.Empty), (informacao.NumeroSerieDispositivo, informacao.VersionInfo));
     }
 }

@@ -42,10 +42,10 @@ public class ModeloApresentacaoDoseTaxaFixaPonteHVeiculoGuia : PresentationModel
         this.navigationController = navigationController;
         this.messageDialog = messageDialog;
         SynchronizationContext = synchronizationContext;
-        // Both save commands are bound to the same handler, so either binding stores the doses.
+        // The save command stores the doses; the popup command only tells the user they were saved.
         ComandoVoltar = new SynchronizedCommand(Voltar);
         ComandoSalvar = new SynchronizedCommand(FuncaoSalvar);
-        ShowPopupSalvar = new SynchronizedCommand(FuncaoSalvar);
+        ShowPopupSalvar = new SynchronizedCommand(FuncaoShowPopupSalvar);
     }
 
     public ICommand ComandoVoltar
@@ -234,6 +234,11 @@ public class ModeloApresentacaoDoseTaxaFixaPonteHVeiculoGuia : PresentationModel
             }
         }, null);
     }
+
+    /// <summary>
+    /// Tells the user that the doses were saved; it stores nothing itself.
+    /// </summary>
+    private async Task FuncaoShowPopupSalvar() => await messageDialog.ShowAsync("Doses salvas").WithSync();
 
     /// <summary>
     /// Leaving without saving discards edits; doses are only stored through the save handler.

@@ -229,7 +229,8 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
         private string tipoDeAlarmeSelecionado;
 
         /// <summary>
-        /// Changing the filter raises the notification and rebuilds the visible page.
+        /// Changing the filter raises the notification, goes back to page 1 and rebuilds the
+        /// visible page.
         /// </summary>
         public string TipoDeAlarmeSelecionado
         {
@@ -239,6 +240,7 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
                 if (string.Equals(tipoDeAlarmeSelecionado, value, StringComparison.Ordinal)) return;
                 tipoDeAlarmeSelecionado = value;
                 OnPropertyChanged(nameof(TipoDeAlarmeSelecionado));
+                CurrentPage = 1;
                 LoadPagedItems();
             }
         }

@@ -180,11 +180,15 @@ public class ModeloApresentacaoRelatorio : PresentationModelBase<Void, Void>
 
         var result = await Bus.Send(message).WithSync();
 
-        // Cliente changes only when the reply carries a value. The warning is read but not acted
-        // on, so on failure the previous customer stays on screen.
+        // Cliente changes only when the reply carries a value. Otherwise the warning is shown and
+        // the previous customer stays on screen.
         if (result.TryGetValue(out Cliente? cliente, out AvisosCliente aviso))
         {
             Cliente = cliente;
+        }
+        else
+        {
+            await messageDialog.ShowAsync(aviso.ToString(), "Cliente", EventLevel.Warning).WithSync();
         }
     }
 
@@ -212,9 +216,9 @@ public class ModeloApresentacaoRelatorio : PresentationModelBase<Void, Void>
     {
         var tempoAtual = (int)DateTime.Now.TimeOfDay.TotalSeconds;
         
-        // Acts at most once per whole second of wall-clock time, measured against the last
-        // accepted change.
-        if(tempoAtual-timeIndicator >= 1)
+        // Acts at most once per whole second of wall-clock time: only when the second differs from
+        // the last accepted change, so the count starting again at midnight does not stop it.
+        if(tempoAtual != timeIndicator)
         {
             timeIndicator = tempoAtual;
 

@@ -133,7 +133,16 @@ public class ModeloApresentacaoSistemaInformacaoPonteHVeiculoGuia : Presentation
 
     private async void GetInformacaoVersao()
     {
-        var result = await bus.Send(new ObterVersao(IdentidadeDispositivo.Nenhum)).WithSync();
+        Result<Versao, AvisosVersao> result;
+        // A request that throws, such as a timeout or a missing handler, leaves the version empty.
+        try
+        {
+            result = await bus.Send(new ObterVersao(IdentidadeDispositivo.Nenhum)).WithSync();
+        }
+        catch (Exception)
+        {
+            return;
+        }
 
         // The version text is built only from a clean reply. Otherwise VersionInfo keeps its
         // previous value.

@@ -442,6 +442,7 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
 
         protected override Task OnRunFinishing()
         {
+            MonitorDispositivos.MonitorDispositivosTrabalhandoPorAplicacao.DispositivosTrabalhandoPorAplicacao.CollectionChanged -= OnDispositivosTrabalhandoPorAplicacao_ColecaoMudada;
             return Task.CompletedTask;
         }
 
@@ -452,9 +453,9 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
 
         private bool CheckTerminarCurva()
         {
-            // With no guided vehicle controller there is no position to measure from, so the curve
-            // cannot be finished.
-            if (this.ModeloAplicacaoControladorVeiculoGuia.Controlador == null)
+            // With no guided vehicle controller, or none that has reported its status yet, there is
+            // no position to measure from, so the curve cannot be finished.
+            if (this.ModeloAplicacaoControladorVeiculoGuia.Controlador?.StatusControlador == null)
             {
                 return false;
             }
@@ -531,6 +532,7 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
             // Only the first returned file is kept. If the selection is empty, the previously
             // chosen file, if any, stays in place.
             foreach (KeyValuePair<string, Stream> item in streams) {
+                shpFile?.Item2.Dispose();
                 shpFile = new Tuple<string, Stream>(
                     item.Key,
                     item.Value
@@ -558,6 +560,7 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
                 dbfSelected
             }).WithSync();
             foreach (KeyValuePair<string, Stream> item in streams) {
+                dbfFile?.Item2.Dispose();
                 dbfFile = new Tuple<string, Stream>(
                     item.Key,
                     item.Value
@@ -627,8 +630,10 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
             }
 
 
-            // Once parsing has run, the selection is cleared whether the import succeeded or not,
-            // so the user has to pick both files again.
+            // Once parsing has run, the files are closed and the selection is cleared whether the
+            // import succeeded or not, so the user has to pick both files again.
+            shpFile.Item2.Dispose();
+            dbfFile.Item2.Dispose();
             shpFile = null;
             dbfFile = null;
             NomeShpFile = string.Empty;
@@ -664,6 +669,8 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
 
             // As with the boundary, both files and both displayed names are reset after every
             // parse attempt.
+            shpFile.Item2.Dispose();
+            dbfFile.Item2.Dispose();
             shpFile = null;
             dbfFile = null;
             NomeShpFile = string.Empty;
