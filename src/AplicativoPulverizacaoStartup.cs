@@ -13,12 +13,12 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer;
 public class AplicativoPulverizacaoStartup : AplicativoPulverizacao
 {
     private readonly NavigationController navigationController;
-    private readonly PresenterBase<ModeloApresentacaoTelaInicialSprayer, Void, Void> apresentacaoTelaIncialSprayer;
+    private readonly PresenterBase<ModeloApresentacaoTelaInicialSprayer, Void, Void> apresentacaoTelaInicialSprayer;
 
-    public AplicativoPulverizacaoStartup(NavigationController navigationController, PresenterBase<ModeloApresentacaoTelaInicialSprayer, Void, Void> apresentacaoTelaIncialSprayer)
+    public AplicativoPulverizacaoStartup(NavigationController navigationController, PresenterBase<ModeloApresentacaoTelaInicialSprayer, Void, Void> apresentacaoTelaInicialSprayer)
     {
         this.navigationController = navigationController;
-        this.apresentacaoTelaIncialSprayer = apresentacaoTelaIncialSprayer;
+        this.apresentacaoTelaInicialSprayer = apresentacaoTelaInicialSprayer;
     }
 
     /// <summary>
@@ -27,6 +27,6 @@ public class AplicativoPulverizacaoStartup : AplicativoPulverizacao
     /// </summary>
     public Task Iniciar(CancellationToken cancellationToken)
     {
-        return navigationController.PushAsync<ModeloApresentacaoTelaInicialSprayer>(apresentacaoTelaIncialSprayer);
+        return navigationController.PushAsync<ModeloApresentacaoTelaInicialSprayer>(apresentacaoTelaInicialSprayer);
     }
 }

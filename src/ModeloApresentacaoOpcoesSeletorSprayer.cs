@@ -31,12 +31,12 @@ public class ModeloApresentacaoOpcoesSeletorSprayer : AplicativoSprayer<ModeloAp
         Bus bus,
         MessageDialog messageDialog,
         NavigationController navigationController,
-        SynchronizationContext synchronizatonContext,
+        SynchronizationContext synchronizationContext,
         Factory<PresenterBase<ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoNenhum, SessaoDoDispositivo, Void>> fabrica0,
         Factory<PresenterBase<ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia, SessaoDoDispositivo, Void>> fabrica1,
         Factory<PresenterBase<ModeloApresentacaoConfiguracaoSprayerPonteHVeiculoGuia, SessaoDoDispositivo, Void>> fabrica2,
         Factory<PresenterBase<ModeloApresentacaoConfiguracaoSprayerTransistorVeiculoGuia, SessaoDoDispositivo, Void>> fabrica3)
-        : base(bus, messageDialog, synchronizatonContext, navigationController, fabrica0, fabrica1, fabrica2, fabrica3)
+        : base(bus, messageDialog, synchronizationContext, navigationController, fabrica0, fabrica1, fabrica2, fabrica3)
     {
 
         // The back command runs on the context it was created on, so it must be built on the UI

@@ -45,7 +45,7 @@ public class ModeloApresentacaoTelaInicialSprayer : PresentationModelBase<Void, 
         fabricaApresentacaoOpcoesSeletorSprayer;
 
     private readonly Factory<PresenterBase<ModeloApresentacaoConfiguracaoAplicativoSprayer, Void, Void>>
-        fabricaApresentacaoConfiguracaoAplicativaSprayer;
+        fabricaApresentacaoConfiguracaoAplicativoSprayer;
 
     private readonly Factory<PresenterBase<ModeloApresentacaoTelaSelecaoInstalarSprayer,
         Tuple<IdentidadeAplicativo, IdentidadeTipoControlador[]>, Void>> fabricaApresentacaoTelaSelecaoInstalarSprayer;
@@ -77,7 +77,7 @@ public class ModeloApresentacaoTelaInicialSprayer : PresentationModelBase<Void, 
         Factory<PresenterBase<ModeloApresentacaoOpcoesSeletorSprayer, Void, Void>>
             fabricaApresentacaoOpcoesSeletorSprayer,
         Factory<PresenterBase<ModeloApresentacaoConfiguracaoAplicativoSprayer, Void, Void>>
-            fabricaApresentacaoConfiguracaoAplicativaSprayer,
+            fabricaApresentacaoConfiguracaoAplicativoSprayer,
         Factory<PresenterBase<ModeloApresentacaoTelaSelecaoInstalarSprayer, Tuple<IdentidadeAplicativo,
             IdentidadeTipoControlador[]>, Void>> fabricaApresentacaoTelaSelecaoInstalarSprayer,
         Factory<PresenterBase<ModeloApresentacaoSelecaoConfiguracao, TipoAplicativo, Void>>
@@ -89,8 +89,8 @@ public class ModeloApresentacaoTelaInicialSprayer : PresentationModelBase<Void, 
         this.fabricaTelaGerenciarTrabalho = fabricaTelaGerenciarTrabalho;
         this.fabricaApresentacaoOpcoesSeletorSprayer =
             fabricaApresentacaoOpcoesSeletorSprayer;
-        this.fabricaApresentacaoConfiguracaoAplicativaSprayer =
-            fabricaApresentacaoConfiguracaoAplicativaSprayer;
+        this.fabricaApresentacaoConfiguracaoAplicativoSprayer =
+            fabricaApresentacaoConfiguracaoAplicativoSprayer;
         this.fabricaApresentacaoTelaSelecaoInstalarSprayer =
             fabricaApresentacaoTelaSelecaoInstalarSprayer;
         this.fabricaApresentacaoTelaSelecaoConfiguracao =
@@ -376,7 +376,7 @@ public class ModeloApresentacaoTelaInicialSprayer : PresentationModelBase<Void, 
                 // so execution is moved there before the configuration screen is pushed.
                 await ContextSwitcher.SwitchTo(this.synchronizationContext);
                 await this.navigationController.PushAsync<ModeloApresentacaoConfiguracaoAplicativoSprayer>(
-                    fabricaApresentacaoConfiguracaoAplicativaSprayer
+                    fabricaApresentacaoConfiguracaoAplicativoSprayer
                         .Create()).WithSync();
             }
         }

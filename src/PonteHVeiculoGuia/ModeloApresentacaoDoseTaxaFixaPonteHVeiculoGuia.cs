@@ -226,7 +226,7 @@ public class ModeloApresentacaoDoseTaxaFixaPonteHVeiculoGuia : PresentationModel
                 dispositivoControlando.Identidade.IdentidadeDispositivo,
                 dispositivoControlando).WithSync();
         
-        SynchronizationContext.Send(explodePopup =>
+        SynchronizationContext.Send(_ =>
         {
             if (consulta == 0)
             {

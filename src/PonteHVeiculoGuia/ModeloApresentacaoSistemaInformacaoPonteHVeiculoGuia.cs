@@ -42,7 +42,7 @@ public class ModeloApresentacaoSistemaInformacaoPonteHVeiculoGuia : Presentation
         this.bus = bus;
         this.navigationController = navigationController;
 
-        GetNumeroDeSeriaDispositivo();
+        GetNumeroDeSerieDispositivo();
         GetInformacaoVersao();
         
         ComandoVoltar = new SynchronizedCommand(Voltar);
@@ -111,7 +111,7 @@ public class ModeloApresentacaoSistemaInformacaoPonteHVeiculoGuia : Presentation
         return Task.CompletedTask;
     }
 
-    private async void GetNumeroDeSeriaDispositivo()
+    private async void GetNumeroDeSerieDispositivo()
     {
         // Only an exception with exactly this message is swallowed, and the serial number then
         // stays empty.
