@@ -10,7 +10,7 @@ using Solribex.Presentation.View.UseCase;
 namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeiculoGuia
 {
     /// <summary>
-    /// Screen model for the H-boom sprayer tank on a guided vehicle; it takes no input and returns
+    /// Screen model for the H-bridge sprayer tank on a guided vehicle; it takes no input and returns
     /// no result, and it holds both controllers so the view can bind to them directly.
     /// </summary>
     public class ModeloApresentacaoConfigurarTanquePonteHVeiculoGuia : PresentationModelBase<Void, Void>

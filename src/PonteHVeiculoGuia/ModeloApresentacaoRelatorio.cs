@@ -150,7 +150,6 @@ public class ModeloApresentacaoRelatorio : PresentationModelBase<Void, Void>
         this.messageDialog = messageDialog;
         this.navigationController = navigationController;
         this.synchronizationContext = synchronizationContext;
-        ModeloAplicacaoControladorPulverizacaoPonteH = modeloAplicacaoControladorPulverizacaoPonteH;
 
         // Both commands wrap methods of this instance. They need no state beyond the constructor
         // arguments set above.

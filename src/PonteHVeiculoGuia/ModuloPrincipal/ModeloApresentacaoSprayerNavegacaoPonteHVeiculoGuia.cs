@@ -541,7 +541,7 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
             }
 
             if (shpFile != null) {
-                NomeShpFile = shpFile!.Item1;
+                NomeShpFile = shpFile.Item1;
             }
             // Validation waits until both halves of the shapefile pair are present, whichever was
             // picked first.
@@ -569,7 +569,7 @@ namespace Solribex.Aplicacao.Pulverizacao.ModeloApresentacao.Sprayer.PonteHVeicu
             }
 
             if (dbfFile != null) {
-                NomeDbfFile = dbfFile!.Item1;
+                NomeDbfFile = dbfFile.Item1;
             }
             if (shpFile != null && dbfFile != null) {
                 this.CheckIfFileCanBeLoaded();
